@@ -1,0 +1,22 @@
+using System;
+
+namespace Ralleza.Windows.ApiModels
+{
+    /// <summary>
+    /// A project as received from the server.
+    /// </summary>
+    public class Project
+    {
+        public Guid Id { get; set; }
+
+        public long Duration { get; set; }
+
+        public string Name { get; set; }
+
+        public string Desc { get; set; }
+
+        public string Status { get; set; }
+
+        public string UserOwnerId { get; set; }
+    }
+}
