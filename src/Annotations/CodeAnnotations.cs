@@ -13,6 +13,14 @@ namespace Ralleza.Windows.Annotations
     }
 
     /// <summary>
+    /// Indicates that the value of the marked element can never be null.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Delegate | AttributeTargets.Field)]
+    public sealed class NotNullAttribute : Attribute
+    {
+    }
+
+    /// <summary>
     /// Indicates that the marked parameter receives the name of a parameter of the calling method.
     /// </summary>
     [AttributeUsage(AttributeTargets.Parameter)]

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Ralleza.Windows.ApiModels.V2;
 
 namespace Ralleza.Windows.ApiModels
 {
@@ -18,5 +20,7 @@ namespace Ralleza.Windows.ApiModels
         public string Status { get; set; }
 
         public string UserOwnerId { get; set; }
+
+        public List<NoteClientModel> Notes { get; set; }
     }
 }

@@ -9,7 +9,7 @@ using System.Windows.Media;
 using Ralleza.Windows.ApiModels.V2;
 using Ralleza.Windows.Core.Services;
 using Ralleza.Windows.Models;
-using Resourses.locales;
+using Ralleza.Windows.Resourses.locales;
 
 namespace Ralleza.Windows.ViewModels
 {

@@ -1,0 +1,8 @@
+namespace Ralleza.Windows.Enums
+{
+    public enum LogErrorTypes
+    {
+        Info,
+        Error
+    }
+}
