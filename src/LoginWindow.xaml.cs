@@ -110,7 +110,7 @@ namespace Ralleza.Windows
                     AddErrorMessageFromResource(nameof(Resourses.locales.LoginWindow.Cannot_connect_to_the_server));
                     return;
                 }
-                var result = AsyncHelpers.RunSync(async () => await WebService.GetToken("user@mail.example", "<password>"));
+                var result = AsyncHelpers.RunSync(async () => await WebService.GetToken(loginData.Login, loginData.Password));
                 if (result == null)
                 {
                     AddErrorMessageFromResource(nameof(Resourses.locales.LoginWindow.Invalid_login_or_password));
@@ -124,6 +124,7 @@ namespace Ralleza.Windows
                 // windows.
                 MainWindow mw = new MainWindow();
                 SettingsInfoModel settings = SettingsService.Default;
+                settings.UserEmail = loginData.Login;
                 SettingsService.Save(settings);
                 StopLoadingAnimation();
                 Close();
@@ -169,12 +170,17 @@ namespace Ralleza.Windows
                 // The clock is seeded from the token's Issued time rather than the local time.
                 // DateTime.Parse uses the current thread culture set at startup.
                 App.Clock = new CustomClock(DateTime.Parse(result.Issued), TimeZoneInfo.Local);
+                App.WebService = new WebService(result.AccessToken);
+                // Without "Remember me" no password is kept, so the next start asks again.
+                var remember = CbxRemember.IsChecked == true;
+                SecureSevice.Save(new LoginInfoModel { Login = login, Password = remember ? pswd : null, Token = result.AccessToken, Remember = remember });
                 RallezaIo.CreateDir();
                 // The overlay is hidden before the window closes. The caller's own Stop call then
                 // runs on a closed window.
                 StopLoadingAnimation();
                 MainWindow mw = new MainWindow();
                 SettingsInfoModel settings = SettingsService.Default;
+                settings.UserEmail = login;
                 SettingsService.Save(settings);
                 Close();
                 mw.Show();
