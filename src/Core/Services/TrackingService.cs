@@ -56,7 +56,6 @@ namespace Ralleza.Windows.Core.Services
                 TimeZone = TimeZoneInfo.Local.Id,
                 Note = note
             };
-            _images.Clear();
             _lastSave = now;
             _lastScreenshot = now;
             RallezaIo.SaveLogPeriodV2(Period, _images, new Dictionary<DateTime, string>());
