@@ -158,13 +158,16 @@ namespace Ralleza.Windows
                     var displayName = skey?.GetValue("DisplayName");
                     if (displayName == null || displayName.ToString() != name)
                     {
+                        skey?.Dispose();
                         continue;
                     }
 
                     skey.SetValue("DisplayIcon", iconPath);
                     skey.SetValue("UninstallString", uninstallPath);
+                    skey.Dispose();
                     break;
                 }
+                uninstallKey.Dispose();
 
                 if (String.IsNullOrEmpty(AppRepository)) return;
             }

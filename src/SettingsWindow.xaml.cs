@@ -131,6 +131,7 @@ namespace Ralleza.Windows
                 // Passing false means a missing value does not throw.
                 reggistryKey.DeleteValue(autorunKey, false);
             }
+            reggistryKey.Dispose();
         }
 
         private void ComboBox_language_OnSelectionChanged(object sender, SelectionChangedEventArgs e)

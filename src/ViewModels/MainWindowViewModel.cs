@@ -177,8 +177,8 @@ namespace Ralleza.Windows.ViewModels
                 // Rebuilds the label from the stored seconds, so the selected project starts from
                 // its model time.
                 SelectedProject.DurationView = TextService.GetProjectTimeLabel(TimeSpan.FromSeconds(SelectedProject.DurationWithOutCurrentPeriod));
-                SelectedProject.PropertyChanged += PropertyChanged;
-                SelectedProject.Notes.CollectionChanged += SelectProjectChanged;
+                SelectedProject.PropertyChanged += (s, e) => PropertyChanged?.Invoke(s, e);
+                SelectedProject.Notes.CollectionChanged += (s, e) => SelectProjectChanged?.Invoke(s, e);
             }
 
             NoteViewModel selectedNote;

@@ -51,6 +51,8 @@ namespace Ralleza.Windows.Tests
             Assert.Equal(Path.GetFileName(lastScreenshot), stored.Images.Single().FileName);
             Assert.True(File.Exists(lastScreenshot));
             var period = tracking.Stop();
+            // A period list left by the older XML period methods.
+            File.WriteAllText(RallezaIo.GetPeriodPath("Log_Periods.xml"), "<?xml version=\"1.0\"?><ArrayOfString />");
 
             Assert.True(await tracking.Sync());
 

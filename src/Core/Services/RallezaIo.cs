@@ -523,13 +523,13 @@ namespace Ralleza.Windows.Core.Services
         }
 
         /// <summary>
-        /// Every file in the Periods folder is parsed as PeriodV2 JSON, with no filter on the
-        /// extension.
+        /// Every .json file in the Periods folder is parsed as PeriodV2; the older XML period
+        /// files beside them are skipped.
         /// </summary>
         public static List<PeriodV2> LoadLogPeriodV2()
         {
             var rootPath = GetPeriodPath();
-            var periodPaths = Directory.GetFiles(rootPath);
+            var periodPaths = Directory.GetFiles(rootPath, "*.json");
             
             var periods = new List<PeriodV2>();
 
