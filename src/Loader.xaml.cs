@@ -42,7 +42,7 @@ namespace Ralleza.Windows
             // If the conversion returns null, the default Color is used.
             var color = converted != null ? (Color)converted : new Color();
 
-            Canvas parent = svg3746;
+            Canvas parent = canvasPetals;
             // Twelve petals, each rotated 30° further, make one full turn (12 × 30 = 360).
             for (var i = 0; i < 12; i++)
             {
@@ -54,7 +54,6 @@ namespace Ralleza.Windows
                     RadiusY = 4.8,
                     Fill = new SolidColorBrush(color),
                 };
-                // System.Windows.Media.Animation
                 var animation = new DoubleAnimationUsingKeyFrames()
                 {
                     RepeatBehavior = RepeatBehavior.Forever,
@@ -70,7 +69,6 @@ namespace Ralleza.Windows
                     var value = 0.08333333333333333 * (12 - ((j + i) % 12));
                     KeyTime time = KeyTime.FromPercent(0.08333333333333333 * j);
 
-                    // System.Windows.Media.Animation
                     LinearDoubleKeyFrame key = new LinearDoubleKeyFrame
                     {
                         KeyTime = time,
@@ -102,15 +100,12 @@ namespace Ralleza.Windows
                 Canvas.SetLeft(poly, 47);
                 Canvas.SetTop(poly, 24);
 
-                // System.Windows.Controls
-
                 parent.Children.Add(g);
             }
         }
 
         public void SpinPropertyChanged(bool value)
         {
-            Canvas parent = svg3746;
             foreach (Storyboard sb in this._storyBoards)
             {
                 if (value)
