@@ -52,7 +52,7 @@ namespace Ralleza.Windows
                     : Visibility.Collapsed;
 
             // The Run key is re-synced with the saved flag on every opening of the window.
-            set_autorun(settings.AutoRun);
+            SetAutoRun(settings.AutoRun);
         }
 
         private void BtnClose_OnClick(object sender, RoutedEventArgs e)
@@ -64,7 +64,7 @@ namespace Ralleza.Windows
         {
             if (!(sender is CheckBox cb)) return;
             // An indeterminate (null) check state is treated as false.
-            var val = cb.IsChecked != null && (bool)cb.IsChecked;
+            var val = cb.IsChecked == true;
             SettingsInfoModel settings = SettingsService.Get();
             settings.ScreenshotNotify = val;
             SettingsService.Save(settings);
@@ -73,7 +73,7 @@ namespace Ralleza.Windows
         private void checkBox_sound_Click(object sender, RoutedEventArgs e)
         {
             if (!(sender is CheckBox cb)) return;
-            var val = cb.IsChecked != null && (bool)cb.IsChecked;
+            var val = cb.IsChecked == true;
             var settings = SettingsService.Get();
             settings.PlaySound = val;
             SettingsService.Save(settings);
@@ -87,11 +87,11 @@ namespace Ralleza.Windows
         private void checkBox_autorun_Click(object sender, RoutedEventArgs e)
         {
             if (!(sender is CheckBox cb)) return;
-            var val = cb.IsChecked != null && (bool)cb.IsChecked;
+            var val = cb.IsChecked == true;
 
             // The registry is updated before the setting is saved. If the registry call throws,
             // the saved flag stays unchanged.
-            set_autorun(val);
+            SetAutoRun(val);
             var settings = SettingsService.Get();
             settings.AutoRun = val;
             SettingsService.Save(settings);
@@ -100,7 +100,7 @@ namespace Ralleza.Windows
         private void CheckBox_administrator_OnClick(object sender, RoutedEventArgs e)
         {
             if (!(sender is CheckBox cb)) return;
-            var val = cb.IsChecked != null && (bool)cb.IsChecked;
+            var val = cb.IsChecked == true;
 
             // This only stores the flag. Elevation takes effect at the next start, in the App
             // constructor.
@@ -110,28 +110,28 @@ namespace Ralleza.Windows
         }
 
         
-        private void set_autorun(bool setting)
+        private void SetAutoRun(bool setting)
         {
             var settings = SettingsService.Get();
             var autorunKey = settings.AutoRunKey;
-            var reggistryKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+            var registryKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
             // If the Run key cannot be opened, the change is silently skipped.
-            if (reggistryKey == null) return;
+            if (registryKey == null) return;
             if (setting)
             {
                 // An existing value under this name is kept as is, even if its command differs
                 // from the one built here.
-                if (reggistryKey.GetValue(autorunKey) == null)
+                if (registryKey.GetValue(autorunKey) == null)
                 {
-                    reggistryKey.SetValue(autorunKey, $"rundll32.exe dfshim.dll,ShOpenVerbApplication {AppRepository}Garroza{NamePrefix}.application");
+                    registryKey.SetValue(autorunKey, $"rundll32.exe dfshim.dll,ShOpenVerbApplication {AppRepository}Garroza{NamePrefix}.application");
                 }
             }
             else
             {
                 // Passing false means a missing value does not throw.
-                reggistryKey.DeleteValue(autorunKey, false);
+                registryKey.DeleteValue(autorunKey, false);
             }
-            reggistryKey.Dispose();
+            registryKey.Dispose();
         }
 
         private void ComboBox_language_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
