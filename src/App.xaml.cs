@@ -154,7 +154,7 @@ namespace Ralleza.Windows
                     // A subkey that cannot be opened yields null, and the null check below skips
                     // it.
                     var skey = uninstallKey.OpenSubKey(skName, true);
-                    var name = "Garroza" + ConfigurationManager.AppSettings["NamePrefix"];
+                    var name = "Garroza" + NamePrefix;
                     var displayName = skey?.GetValue("DisplayName");
                     if (displayName == null || displayName.ToString() != name)
                     {

@@ -116,8 +116,7 @@ namespace Ralleza.Windows
                     AddErrorMessageFromResource(nameof(Resourses.locales.LoginWindow.Invalid_login_or_password));
                     return;
                 }
-                var webservice = new WebService(result.AccessToken);
-                App.WebService = webservice;
+                App.WebService = new WebService(result.AccessToken);
                 App.Clock = new CustomClock(DateTime.UtcNow, TimeZoneInfo.Local);
                 // The main window is created before this one closes. It is then already an open
                 // application window, so closing the login window does not leave the app without
