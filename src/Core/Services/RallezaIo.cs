@@ -219,9 +219,9 @@ namespace Ralleza.Windows.Core.Services
                     period.Images.Add(new ImageDetail { Date = img.Date, FileName = img.FileName, Base64Data = string.Empty});
                 }
 
-                foreach (var act1 in act)
+                foreach (var activity in act)
                 {
-                    period.Activitys.Add(new Activity { Date = act1.Key, Data = act1.Value});
+                    period.Activitys.Add(new Activity { Date = activity.Key, Data = activity.Value});
                 }
 
                 foreach (var PerAppTimes in appTimes)
